@@ -61,6 +61,6 @@ public class ButtonsScript : MonoBehaviour
     {
         transform.Find("Login/Bg/UserPassword_InputField").GetComponent<InputField>().text = "";
     }
-    string loginpath = "https://interface2.login-service.example/API/User/CheckLoginV3";
+    string loginpath = Environment.GetEnvironmentVariable("LOGIN_URL") ?? "https://interface2.login-service.example/API/User/CheckLoginV3";
   
 }

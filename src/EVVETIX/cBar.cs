@@ -174,7 +174,7 @@ namespace EVVETIX
         {
             // The family of the target drum picks the branch. A note in the same family only gets
             // a new Noteid; its Drumtype field is left as it was.
-            if (ComData.CheckHandtype(drum) == HandType.Hand)
+            if (ComData.CheckHandtype(drum) == HandType.hand)
             {
                 foreach (var item in NormalHands)
                 {
@@ -209,7 +209,7 @@ namespace EVVETIX
                         note.Noteid = (int)drum;
                         note.Type = noteType;
 
-                        if (ComData.CheckHandtype(drum) == HandType.Hand)
+                        if (ComData.CheckHandtype(drum) == HandType.hand)
                         {
                             if (!ComData.CheckExsit(NormalHands, item.Id))
                             {
@@ -274,7 +274,7 @@ namespace EVVETIX
                         note.Type = noteType;
                         note.Noteid = (int)drum;
 
-                        if (ComData.CheckHandtype(drum) == HandType.Hand)
+                        if (ComData.CheckHandtype(drum) == HandType.hand)
                         {
                             if (!ComData.CheckExsit(NormalHands, item.Id))
                             {
@@ -313,7 +313,7 @@ namespace EVVETIX
             // Stacks a copy of an existing note on another drum at the same time. The hand paths
             // skip an exact duplicate of time and drum, and that return leaves the whole method.
             // The foot paths never check.
-            if (ComData.CheckHandtype(drum) == HandType.Hand)
+            if (ComData.CheckHandtype(drum) == HandType.hand)
             {
                 foreach (var item in NormalHands)
                 {
@@ -792,7 +792,7 @@ namespace EVVETIX
             // its start plus its span passes numerator × ticks. With 4 beats of 480 the limit is
             // 1920.
             List<Note> notelist = new List<Note>();
-            if (ComData.CheckHandtype(dtype) == HandType.Hand)
+            if (ComData.CheckHandtype(dtype) == HandType.hand)
             {
                 //计算时间
                 notelist = Legatofun(dtype, ltype, CaculateTime(ComData.CheckHandtype(dtype)), ntype);
@@ -1529,7 +1529,7 @@ namespace EVVETIX
             // If the chosen side has no notes, the result comes from the Type of this fresh Note.
             // A type with no case below gives 0, the start of the bar.
             Note tempnote = new Note();
-            if (hf == HandType.Hand)
+            if (hf == HandType.hand)
             {
                 if (NormalHands.Count > 0)
                 {
