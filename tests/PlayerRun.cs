@@ -18,7 +18,7 @@ public class PlayerRun
     public readonly string Folder = Directory.CreateTempSubdirectory("drumscore").FullName;
     public string Output = string.Empty;
 
-    public PlayerRun Run(string commands, Dictionary<string, string> environment = null)
+    public PlayerRun Run(string commands, Dictionary<string, string> environment = null, bool exceptions = false)
     {
         ProcessStartInfo start = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Player.dll") + "\"")
         {
@@ -33,22 +33,25 @@ public class PlayerRun
         }
         using (Process process = Process.Start(start))
         {
-            process.StandardInput.Write(commands.Replace("C1/", C1).Replace("BAR", Bar) + "\n");
+            process.StandardInput.Write(commands.Replace("C1/", C1).Replace("C2/", C1.Replace("C1", "C2")).Replace("BAR", Bar) + "\n");
             process.StandardInput.Close();
             string error = process.StandardError.ReadToEndAsync().Result;
             Output = process.StandardOutput.ReadToEnd();
             process.WaitForExit();
-            Assert.DoesNotContain("Exception", Output + error);
+            if (!exceptions)
+            {
+                Assert.DoesNotContain("Exception", Output + error);
+            }
         }
         return this;
     }
 
     /// <summary>
-    /// The lines of the last show.
+    /// The lines of the last show, trimmed.
     /// </summary>
     public List<string> Shown
     {
-        get { return Output.Split('\n').SkipWhile(l => l != "GameStart @0,0").ToList(); }
+        get { return Output.Substring(Output.LastIndexOf("GameStart @0,0")).Split('\n').Select(l => l.Trim()).ToList(); }
     }
 
     public string File(string name)
