@@ -370,6 +370,7 @@ public class Main : MonoBehaviour
         {
             ComData.SelectBar.DeleteNote(ComData.SelectNoteId);
             this.RebulidBarGameObject();
+            ComData.SelectNoteId = string.Empty;
             return;
         }
         else

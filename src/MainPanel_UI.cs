@@ -238,24 +238,28 @@ public class MainPanel_UI : TTUIPage
         transform.Find("C1/ButtonList/b6").GetComponent<Button>().onClick.AddListener(
             () =>
             {
+                EventDispatcher.global.Dispatch<string>("NoteAttribute", "b6");
                 EventDispatcher.global.Dispatch<BtnNoteType>("NoteType", BtnNoteType._8notes);
             }
         );
         transform.Find("C1/ButtonList/b7").GetComponent<Button>().onClick.AddListener(
             () =>
             {
+                EventDispatcher.global.Dispatch<string>("NoteAttribute", "b7");
                 EventDispatcher.global.Dispatch<BtnNoteType>("NoteType", BtnNoteType._4notes);
             }
         );
         transform.Find("C1/ButtonList/b8").GetComponent<Button>().onClick.AddListener(
             () =>
             {
+                EventDispatcher.global.Dispatch<string>("NoteAttribute", "b8");
                 EventDispatcher.global.Dispatch<BtnNoteType>("NoteType", BtnNoteType._16notes);
             }
         );
         transform.Find("C1/ButtonList/b9").GetComponent<Button>().onClick.AddListener(
             () =>
             {
+                EventDispatcher.global.Dispatch<string>("NoteAttribute", "b9");
                 EventDispatcher.global.Dispatch<BtnNoteType>("NoteType", BtnNoteType._32notes);
             }
         );
