@@ -53,7 +53,9 @@ namespace UnityEngine.UI
 
     public class InputField : Behaviour
     {
-        public string text { get; set; } = string.Empty;
+        private string value = string.Empty;
+        // As in Unity, null is kept as an empty text.
+        public string text { get { return value; } set { this.value = value ?? string.Empty; } }
     }
 
     public class Button : Behaviour
