@@ -209,9 +209,11 @@ public class Main : MonoBehaviour
                         notes.Add(lyitem);
                     }
                 }
-                // A list is added for every legato group, even when it is empty for this bar, so
-                // LegatoHands gets one entry per group in a.Out_Legato_Hands.
-                b.LegatoHands.Add(notes);
+                // Only the groups of this bar are kept: cBar reads the first note of its last group.
+                if (notes.Count > 0)
+                {
+                    b.LegatoHands.Add(notes);
+                }
             }
 
             foreach (AnasysSheet.Note no in a.Out_Normal_Foots)
@@ -246,7 +248,10 @@ public class Main : MonoBehaviour
                         notes.Add(lyitem);
                     }
                 }
-                b.LegatoFoots.Add(notes);
+                if (notes.Count > 0)
+                {
+                    b.LegatoFoots.Add(notes);
+                }
             }
             bool growout = false;
             // This assumes Out_YY_Hands is ordered by bar. Once a group for this bar has been

@@ -69,6 +69,8 @@ public static void Instance(int _cols, int _rows, int _bar_width, int _bar_heigh
                 GameObject prefabFrefab = Object.Instantiate(Resources.Load(drag_midi_path)) as GameObject;
             // True for the first bar of each row. With 4 columns that is bars 1, 5, 9 and so on.
             bool IsStart = (barid % _cols) == 1;
+            // Instans keeps the note objects in its bar's Note_Obj_List.
+            prefabFrefab.GetComponent<Bar_Box_func>().Bar = new cBar();
             prefabFrefab.GetComponent<Bar_Box_func>().Instans(anasysheet, barid, prefabFrefab, anasysheet.Out_tempo, bar_width, bar_height, IsStart, IsStart);
             prefabFrefab.transform.SetParent(Parent_Obj.transform, true);
             prefabFrefab.GetComponent<Bar_Box_func>().Update_Position(GetPos(barid, _box_height));
@@ -421,7 +423,7 @@ public static void Create_BallPosInSheet2(Anasyssheet anasy, int bar_width, int 
             BallPosInSheet.Add(new SheetNotePos(new Vector2(singber_temp, -barpos.y), time, (int)barpos.z, (int)barpos.w, anasy.TimesignalList[i].Bar_id, 0, 0, 0f, anasy.TimesignalList[i].Bquartid));
             // When an entry opens a new row (other than bar 1), the marker before it is flagged
             // ChangeLine. Its Diffpos is set one beat-width to the right on its own row.
-            if (barpos.z == 1 && anasy.TimesignalList[i].Bar_id != 1 && BallPosInSheet.Count > 1)
+            if (barpos.z == 1 && anasy.TimesignalList[i].Bquartid == 0 && anasy.TimesignalList[i].Bar_id != 1 && BallPosInSheet.Count > 1)
             {
                 BallPosInSheet[BallPosInSheet.Count - 2].ChangeLine = true;
                 float rightpos = BallPosInSheet[BallPosInSheet.Count - 2].Pos.x + (bar_width - temp_padding) / anasy.TimesignalList[i].Numerator;
