@@ -29,8 +29,11 @@ namespace UnityEngine
             GameObject prefab;
             if (!prefabs.TryGetValue(path, out prefab))
             {
+                // As in Unity, the name's case does not matter.
                 string file = Path.Combine(AppContext.BaseDirectory, "Resources", path + ".prefab");
-                prefab = File.Exists(file) ? Read(File.ReadAllLines(file)) : null;
+                string folder = Path.GetDirectoryName(file);
+                file = Directory.Exists(folder) ? Directory.GetFiles(folder).FirstOrDefault(f => string.Equals(f, file, StringComparison.OrdinalIgnoreCase)) : null;
+                prefab = file != null ? Read(File.ReadAllLines(file)) : null;
                 prefabs[path] = prefab;
             }
             return prefab;
