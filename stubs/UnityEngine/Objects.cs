@@ -51,8 +51,6 @@ namespace UnityEngine
         private readonly RectTransform rectTransform;
         private bool active = true;
 
-        public GameObject() : this("New Game Object") { }
-
         public GameObject(string name) : this(name, true) { }
 
         internal GameObject(string name, bool live)
@@ -222,8 +220,6 @@ namespace UnityEngine
             get { return parentTransform == null ? localPosition : parentTransform.position + localPosition; }
             set { localPosition = parentTransform == null ? value : value - parentTransform.position; }
         }
-
-        public int childCount { get { return children.Count; } }
 
         public void SetParent(Transform p, bool worldPositionStays)
         {
