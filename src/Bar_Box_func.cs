@@ -342,6 +342,7 @@ public class Bar_Box_func : MonoBehaviour {
         // tempobj is used only to read the default y of this drum's prefab. The box takes that
         // same height.
         float localy = tempobj.transform.localPosition.y;
+        Destroy(tempobj);
 
         float tempv3 = 0.0f;
 
@@ -411,7 +412,7 @@ public class Bar_Box_func : MonoBehaviour {
         Draw_Restsymbol_Note(bar.FootsRestsymbol, false, firstbar, bar_start_time);
         Draw_Legato_Note(bar.LegatoHands, parent_obj, true, firstbar, bar_start_time);
         Draw_Legato_Note(bar.LegatoFoots, parent_obj,false, firstbar, bar_start_time);
-        Draw_YY_Note(bar.YYHands, parent_obj, true, firstbar,bar.StartTime);
+        Draw_YY_Note(bar.YYHands, parent_obj, true, firstbar,bar_start_time);
 
     }
 

@@ -28,11 +28,12 @@ public class ButtonsScript : MonoBehaviour
     private IEnumerator SendPost(string _url, WWWForm _wform)
     {
         WWW postData = new WWW(_url, _wform);
-        // Resumes only after the request completes; a transport error skips every UI change, so
-        // the panel stays as it was.
+        // Resumes only after the request completes; a transport error is shown in the notice.
         yield return postData;
         if (postData.error != null)
         {
+            transform.Find("Login/Notice/Image_Waitting").gameObject.SetActive(false);
+            transform.Find("Login/Notice/AlarmContent").GetComponent<Text>().text = postData.error;
         }
         else
         {

@@ -19,6 +19,14 @@ public class EventDispatcher
         listeners[name].Add(listener);
     }
 
+    public void RemoveListener<T>(string name, Action<T> listener)
+    {
+        if (listeners.ContainsKey(name))
+        {
+            listeners[name].Remove(listener);
+        }
+    }
+
     public void Dispatch<T>(string name, T data)
     {
         if (!listeners.ContainsKey(name))

@@ -57,8 +57,7 @@ public class Md5
     /// <returns></returns>
     public static string md5(string str, int code)
     {
-        // Output is lowercase hex; the code parameter is never read, so the result is always 32
-        // characters.
+        // Output is lowercase hex: 32 characters, or the middle 16 of them when code is 16.
         string pwd = string.Empty;
         byte[] bytestr = Encoding.UTF8.GetBytes(str);
         //实例化一个md5对像
@@ -73,6 +72,7 @@ public class Md5
             pwd += Convert.ToString(buff[i], 16).PadLeft(2, '0');
         }
         // 补足32位
-        return pwd.PadLeft(32, '0');
+        pwd = pwd.PadLeft(32, '0');
+        return code == 16 ? pwd.Substring(8, 16) : pwd;
     }
 }

@@ -133,6 +133,10 @@ public class Main : MonoBehaviour
     {
         //选择midifile
         string filepath = this.Openfiledialog();
+        if (filepath == string.Empty)
+        {
+            return;
+        }
         AnasysSheet.Anasyssheet a = new AnasysSheet.Anasyssheet();
         a.LoadMidi(filepath, 1f);
         // Loading replaces the whole score, so existing bars and their sheet objects are destroyed
@@ -268,6 +272,10 @@ public class Main : MonoBehaviour
                     continue;
                 }
 
+                foreach (AnasysSheet.Note yyitem in no)
+                {
+                    yyitem.Starttime = yyitem.Starttime - b.StartTime;
+                }
                 b.YYHands.Add(no);
 
                 growout = true;
@@ -283,6 +291,10 @@ public class Main : MonoBehaviour
                 if (no[0].Bar_id != item.Bar_id)
                 {
                     continue;
+                }
+                foreach (AnasysSheet.Note yyitem in no)
+                {
+                    yyitem.Starttime = yyitem.Starttime - b.StartTime;
                 }
                 b.YYFoots.Add(no);
                 growout = true;
@@ -593,6 +605,10 @@ public class Main : MonoBehaviour
         }
         if (data == BtnNoteType.hardnotes)
         {
+            if (ComData.SelectBar == null)
+            {
+                return;
+            }
             // Hard-note toggling moves the selection to the next hand note and re-highlights it,
             // so repeated presses walk through the bar.
             ComData.SelectBar.ChangeHardNoteType(ComData.SelectNoteId);
@@ -605,6 +621,10 @@ public class Main : MonoBehaviour
         // note's.
         if (ComData.IsRestsymbolLock)
         {
+            if (ComData.SelectBar == null)
+            {
+                return;
+            }
             ComData.SelectBar.ChangeNULLNoteType(data, ComData.SelectNoteId);
             this.RebulidBarGameObject();
             ComData.SelectNoteId = string.Empty;
@@ -612,7 +632,10 @@ public class Main : MonoBehaviour
         }
 
         ComData.SelectNotetype = data;
-
+        if (ComData.SelectBar == null)
+        {
+            return;
+        }
         ComData.SelectBar.ChangeNoteType(data, ComData.SelectNoteId);
         this.RebulidBarGameObject();
         ComData.SelectNoteId = string.Empty;
@@ -708,6 +731,10 @@ public class Main : MonoBehaviour
         this.Obj_Tip.GetComponent<Text>().text = string.Format("N/D: {0}/{1}  Tempo: {2}", ComData.rhythm.Numerator, ComData.rhythm.Denominator,
                 ComData.Tempo);
         Debug.Log(string.Format("Numerator:{0},Denominator:{1}", ComData.rhythm.Numerator, ComData.rhythm.Denominator));
+        if (ComData.SelectBar == null)
+        {
+            return;
+        }
         ComData.SelectBar.Tempo = ComData.Tempo;
         foreach (cBar item in MidiSave.Barlist)
         {
@@ -847,6 +874,10 @@ public class Main : MonoBehaviour
     }
     public void OnRightLeft(int data)
     {
+        if (ComData.SelectBar == null)
+        {
+            return;
+        }
         if (ComData.SelectNoteId != string.Empty)
         {
             ComData.SelectBar.AddLeftRight(ComData.SelectNoteId, data);
@@ -1137,6 +1168,10 @@ public class Main : MonoBehaviour
     //删除小节
     private void OnDELETEMEASURE(int data)
     {
+        if (ComData.SelectBar == null)
+        {
+            return;
+        }
         // A null result means the deleted bar was first, so the defaults of 4/4 at 60 BPM are
         // restored.
         cBar pre = MidiSave.GetPreBar(ComData.SelectBar.ID);
@@ -1193,6 +1228,8 @@ public class Main : MonoBehaviour
         {
             if (isfirst)
             {
+                // The new first bar carries the time-signature mark, as after an insert.
+                item.Changetimesigl = true;
                 Lstarttime = 0;
                 isfirst = false;
             }
@@ -1247,7 +1284,7 @@ public class Main : MonoBehaviour
 
         ofn.structSize = System.Runtime.InteropServices.Marshal.SizeOf(ofn);
 
-        ofn.filter = "midi文件(*.mid)\0\0";
+        ofn.filter = "midi文件(*.mid)\0*.mid\0\0";
 
 
         // The buffer lengths bound the path the dialog can return, at 256 characters for the file
@@ -1281,7 +1318,7 @@ public class Main : MonoBehaviour
 
         ofn.structSize = System.Runtime.InteropServices.Marshal.SizeOf(ofn);
 
-        ofn.filter = "midi文件(*.mid)\0\0";
+        ofn.filter = "midi文件(*.mid)\0*.mid\0\0";
 
 
         ofn.file = new string(new char[256]);
@@ -1295,7 +1332,8 @@ public class Main : MonoBehaviour
         ofn.initialDir = UnityEngine.Application.dataPath;
 
         ofn.title = "保存mid";
-        ofn.flags = 0x00080000 | 0x00001000 | 0x00000800 | 0x00000200 | 0x00000008;
+        //OFN_EXPLORER|OFN_PATHMUSTEXIST|OFN_NOCHANGEDIR
+        ofn.flags = 0x00080000 | 0x00000800 | 0x00000008;
         if (DllTest.GetSaveFileName(ofn))
         {
             // A path that contains ".mid" anywhere is kept as is. Otherwise ".mid" is appended.

@@ -31,7 +31,7 @@ public class MainPanel_UI : TTUIPage
         StreamReader sr = new StreamReader(path);
         string str = sr.ReadLine();
         sr.Close();
-        if (str == string.Empty)
+        if (string.IsNullOrEmpty(str))
             return;
         string[] remember = str.Split('|');
         string trueTemp = "true";
@@ -163,7 +163,9 @@ public class MainPanel_UI : TTUIPage
 
         transform.Find("C1/bannerbutton/saveTempo").GetComponent<Button>().onClick.AddListener(() =>
         {
-            int intt = int.Parse(gameObject.transform.Find("C1/bannerbutton/InputField").GetComponent<InputField>().text);
+            int intt;
+            if (!int.TryParse(gameObject.transform.Find("C1/bannerbutton/InputField").GetComponent<InputField>().text, out intt))
+                return;
             EventDispatcher.global.Dispatch<int>("OnTempChange", intt);
         });
 

@@ -68,7 +68,7 @@ public static void Instance(int _cols, int _rows, int _bar_width, int _bar_heigh
             string drag_midi_path = @"DotSoundsMode/UIPrefab/Note_HD/Bar_box_HD";
                 GameObject prefabFrefab = Object.Instantiate(Resources.Load(drag_midi_path)) as GameObject;
             // True for the first bar of each row. With 4 columns that is bars 1, 5, 9 and so on.
-            bool IsStart = (barid % _cols) == 1;
+            bool IsStart = (barid - 1) % _cols == 0;
             // Instans keeps the note objects in its bar's Note_Obj_List.
             prefabFrefab.GetComponent<Bar_Box_func>().Bar = new cBar();
             prefabFrefab.GetComponent<Bar_Box_func>().Instans(anasysheet, barid, prefabFrefab, anasysheet.Out_tempo, bar_width, bar_height, IsStart, IsStart);
@@ -135,7 +135,7 @@ public static void Load_Bar(int barid,bool first)
         }
 
     // Bars that start a row keep the start line. The others also hide the drum tip.
-    bool IsStart = (barid % cols) == 1;
+    bool IsStart = (barid - 1) % cols == 0;
     if (!IsStart)
     {
         Sheets[barid].GetComponent<Bar_Box_func>().Drum_tip_obj.SetActive(false);

@@ -45,6 +45,9 @@ private Vector3 Target_position;
             return;
         }
     }
+    void OnDestroy() {
+        EventDispatcher.global.RemoveListener<string>("NoteAttribute", OnNoteAttribute);
+    }
     void Start() {
     }
     void Update () {

@@ -73,6 +73,17 @@ public class BarJobTests
             "click BAR[0]/BarButton\nclick C1/ButtonList/b13\nclick BAR[1]/BarButton\nclick C1/ButtonList/InsertBar\nshow");
         Assert.Equal(new[] { "\"1\"", "\"2\"", "\"3\"" }, run.Shown.Where(l => l.StartsWith("BarID")).Select(l => l.Substring(l.IndexOf('"'))));
         Assert.Equal(new[] { "sprite=num_2" }, run.Shown.Where(l => l.StartsWith("N @")).Select(l => l.Substring(l.IndexOf("sprite"))));
+        run.Run("click C1/ButtonList/b11\nclick C1/ButtonList/b11\nclick BAR[0]/BarButton\nclick C1/ButtonList/b13\nshow");
+        Assert.Equal(new[] { "N @40,20 sprite=num_4" }, run.Shown.Where(l => l.StartsWith("N @")));
+    }
+
+    [Fact]
+    public void ButtonsThatNeedABarDoNothingWithoutOne()
+    {
+        var run = new PlayerRun().Run("click C1/ButtonList/b11\nclick C1/ButtonList/b13\nclick C1/ButtonList/b13\nclick C1/ButtonList/b8\nclick C1/ButtonList/b1\n" +
+            "click C1/ButtonList/b16\nclick C1/ButtonList/b2\nclick C1/ButtonList/b7\ntype C1/bannerbutton/InputField 100\nclick C1/bannerbutton/saveTempo\nshow");
+        Assert.Contains("Tip @-500,340 \"N/D: 4/4  Tempo: 100\"", run.Shown);
+        Assert.DoesNotContain(run.Shown, l => l.StartsWith("Bar_box"));
     }
 
     [Fact]

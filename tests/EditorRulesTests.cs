@@ -47,6 +47,26 @@ public class EditorRulesTests
     }
 
     [Fact]
+    public void ValueAndDrumChangesKeepTheNoteInTheRightList()
+    {
+        cBar bar = NewBar(1, 0);
+        bar.AddNormalHand(DrumType.snare, NoteType.Quarter);
+        string snare = bar.NormalHands[0].Id;
+        bar.ChangeNoteType(BtnNoteType.fudiandian, snare);
+        Assert.Equal(NoteType.Quarter, bar.NormalHands[0].Type);
+        bar.ChangeDrum(snare, DrumType.kick);
+        Assert.Equal(new[] { "0:36" }, bar.NormalFoots.Select(n => n.Starttime + ":" + n.Noteid));
+        Assert.Equal(new[] { 0 }, bar.HandsRestsymbol.Select(n => n.Starttime));
+        Assert.Empty(bar.NormalHands);
+        bar.AddFootRestsymbol(480, NoteType.HandQuarterRest);
+        bar.ChangeDrum(bar.FootsRestsymbol[0].Id, DrumType.kick);
+        bar.ChangeDrum(bar.NormalFoots[1].Id, DrumType.hhpredal);
+        Assert.Equal(new[] { "0:36", "480:44" }, bar.NormalFoots.Select(n => n.Starttime + ":" + n.Noteid));
+        Assert.Empty(bar.FootsRestsymbol);
+        Assert.Empty(bar.NormalHands);
+    }
+
+    [Fact]
     public void SaveMidiWritesTempoSignatureAndNotesAtTheirTicks()
     {
         cBar first = NewBar(1, 0, 120);

@@ -16,6 +16,13 @@ public class LoadJobTests
     /// </summary>
     public static Anasyssheet Load(int division, float speed, params string[] items)
     {
+        Anasyssheet sheet = new Anasyssheet();
+        sheet.LoadMidi(Write(division, items), speed);
+        return sheet;
+    }
+
+    public static string Write(int division, params string[] items)
+    {
         MidiEventCollection midi = new MidiEventCollection(1, division);
         midi.AddTrack();
         midi.AddTrack();
@@ -42,9 +49,7 @@ public class LoadJobTests
         midi.PrepareForExport();
         string path = Path.GetTempFileName();
         MidiFile.Export(path, midi);
-        Anasyssheet sheet = new Anasyssheet();
-        sheet.LoadMidi(path, speed);
-        return sheet;
+        return path;
     }
 
     /// <summary>
@@ -60,13 +65,25 @@ public class LoadJobTests
     public void SavedScoreLoadsBackAsTheSameNotes()
     {
         PlayerRun run = new PlayerRun();
-        run.Run(SaveJobTests.Score + "click C1/bannerbutton/save\n" + run.File("song") + "\nshow");
+        run.Run(SaveJobTests.Score + "click C1/bannerbutton/addbanzou\n\nclick C1/bannerbutton/save\n" + run.File("song") + "\nshow");
         var saved = Drums(run);
         run.Run("click C1/bannerbutton/addbanzou\n" + run.File("song.mid") + "\nshow");
         Assert.Equal(saved, Drums(run));
         Assert.Equal(new[] { "\"1\"", "\"2\"" }, run.Shown.Where(l => l.StartsWith("BarID")).Select(l => l.Substring(l.IndexOf('"'))));
         Assert.Equal(new[] { "N @40,20 sprite=num_4", "N @40,20 sprite=num_3" }, run.Shown.Where(l => l.StartsWith("N @")));
         Assert.Contains("Hand_Null(Clone) @273.75,21 sprite=NullQuarterNote", run.Shown);
+    }
+
+    [Fact]
+    public void AFlamStaysOnItsBeatWhenItsBarIsCopiedOrMoved()
+    {
+        string path = Write(480, "note 0 38 1920", "note 1920 38 480", "note 2398 38 2", "note 2400 38 480", "note 2880 38 960");
+        PlayerRun run = new PlayerRun();
+        run.Run("click C1/bannerbutton/addbanzou\n" + path + "\nclick BAR[1]/BarButton\nclick C1/ButtonList/b12\nclick BAR[0]/BarButton\nclick C1/ButtonList/b13\n" +
+            "click C1/bannerbutton/save\n" + run.File("flam") + "\nshow");
+        Assert.Equal(new[] { "YYbox2(Clone) @176.91,21", "YYbox2(Clone) @146.86,21" }, run.Shown.Where(l => l.StartsWith("YYbox")));
+        MidiFile file = new MidiFile(run.File("flam.mid"), false);
+        Assert.Equal(new long[] { 0, 478, 480, 960, 1920, 2398, 2400, 2880 }, file.Events[2].OfType<NoteOnEvent>().Where(e => e.Velocity > 0).Select(e => e.AbsoluteTime));
     }
 
     static string[] Drums(PlayerRun run)

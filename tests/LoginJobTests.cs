@@ -68,6 +68,15 @@ public class LoginJobTests : IClassFixture<SignInService>
     }
 
     [Fact]
+    public void AnUnreachableServiceIsShownInTheNotice()
+    {
+        var shown = new PlayerRun().Run("type " + Login + "Bg/UserNumber_InputField drummer\ntype " + Login + "Bg/UserPassword_InputField secret\nclick " + Login + "Bg/LoginBtn\nshow",
+            new Dictionary<string, string> { { "LOGIN_URL", "http://127.0.0.1:1/" } }).Shown;
+        Assert.Contains(shown, l => l.StartsWith("AlarmContent @0,0 \"Connection refused"));
+        Assert.DoesNotContain(shown, l => l.StartsWith("Image_Waitting"));
+    }
+
+    [Fact]
     public void RightPasswordHidesTheLoginPanel()
     {
         var shown = LogIn("drummer", "secret").Shown;

@@ -21,6 +21,8 @@ public class SaveJobTests
         run.Run(Score + "click C1/bannerbutton/save\n" + run.File("song") + "\nclick C1/bannerbutton/save\n" + run.File("b.mid") + "\nclick C1/bannerbutton/save\n\n");
         Assert.Equal(new[] { "b.mid", "song.mid" }, Directory.GetFiles(run.Folder, "*.mid").Select(Path.GetFileName).OrderBy(n => n));
         Assert.EndsWith("保存midi文件失败", run.Output.Trim());
+        run.Run("click C1/bannerbutton/save\n" + run.File("empty") + "\n");
+        Assert.Equal(3, new MidiFile(run.File("empty.mid"), false).Tracks);
 
         MidiFile file = new MidiFile(run.File("song.mid"), false);
         Assert.Equal("dianyin", file.Events[0].OfType<TextEvent>().Single(e => e.MetaEventType == MetaEventType.SequenceTrackName).Text);

@@ -61,6 +61,7 @@ public class SheetCallsTests
     {
         Assert.Equal("{\"Message\":\"Waitting\",\"Content\":\"waitting\"}", Messages.normalmsg("Waitting", "waitting"));
         Assert.Equal("{\"UserName\":\"b\",\"Passwrod\":\"p\"}", Messages.RequestMsg1("UserName", "a", "Passwrod", "p", "UserName", "b"));
-        Assert.Equal("5ebe2294ecd0e0f08eab7690d2a6ee69", Md5.md5("secret", 16));
+        Assert.Equal("5ebe2294ecd0e0f08eab7690d2a6ee69", Md5.md5("secret", 0));
+        Assert.Equal("ecd0e0f08eab7690", Md5.md5("secret", 16));
     }
 }

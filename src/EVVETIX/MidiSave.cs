@@ -219,9 +219,15 @@ namespace EVVETIX
             {
                 MidiSave.AddEventInDrumTrack(MidiSave.EndOfTrack(0));
             }
-            // Throws when Barlist is empty, because then ConfigEvent has no events and the last
-            // index is -1.
-            MidiSave.AddEventInConfingTrack(MidiSave.EndOfTrack(ConfigEvent[ConfigEvent.Count - 1].StartTime));
+            // ConfigEvent has no events when Barlist is empty.
+            if (ConfigEvent.Count > 0)
+            {
+                MidiSave.AddEventInConfingTrack(MidiSave.EndOfTrack(ConfigEvent[ConfigEvent.Count - 1].StartTime));
+            }
+            else
+            {
+                MidiSave.AddEventInConfingTrack(MidiSave.EndOfTrack(0));
+            }
 
 
             SerializeHand();
@@ -305,16 +311,15 @@ namespace EVVETIX
                     temp.Metaevent = 0x58;
                     temp.Metalength = 4;
                     // The second byte is the denominator as a power of two: 2 means quarter notes
-                    // and 3 means eighths, so any denominator other than 4 is written as eighths.
-                    // The next two bytes, 24 and 8, are clocks per click and 32nd notes per
-                    // quarter.
+                    // and 3 means eighths. The next two bytes, 24 and 8, are clocks per click and
+                    // 32nd notes per quarter.
                     if (nLastDenominator == 4)
                     {
                         temp.Value = new byte[] { (byte)(nLastNumerator), (byte)2, (byte)24, (byte)8 };
                     }
                     else
                     {
-                        temp.Value = new byte[] { (byte)(nLastNumerator), (byte)3, (byte)24, (byte)8 };
+                        temp.Value = new byte[] { (byte)(nLastNumerator), (byte)System.Numerics.BitOperations.Log2((uint)nLastDenominator), (byte)24, (byte)8 };
                     }
                     temp.StartTime = bar.StartTime;
                     ConfigEvent.Add(temp);
@@ -399,9 +404,9 @@ namespace EVVETIX
                         noteli.Add(nnnote);
                     }
                 }
-                // YY groups get no bar offset. The first note is moved 2 ticks early: a one-note
-                // group moves back from its own time, and a longer group takes the second note's
-                // time minus 2.
+                // YY groups get the bar offset too. The first note is moved 2 ticks early: a
+                // one-note group moves back from its own time, and a longer group takes the second
+                // note's time minus 2.
                 foreach (List<Note> lini in bb.YYHands)
                 {
                     bool first = false;
@@ -413,12 +418,13 @@ namespace EVVETIX
                     foreach (Note note in lini)
                     {
                         Note nnnote = note.Clone();
+                        nnnote.Starttime = nnnote.Starttime + bb.StartTime;
                         if (yuyuyu == 0 && first)
                         {
                             nnnote.Starttime = nnnote.Starttime - 2;
                         }else if(yuyuyu == 0 && !first)
                         {
-                            nnnote.Starttime = lini[1].Starttime - 2;
+                            nnnote.Starttime = lini[1].Starttime + bb.StartTime - 2;
                         }
                         noteli.Add(nnnote);
                         yuyuyu++;
@@ -435,13 +441,14 @@ namespace EVVETIX
                     foreach (Note note in lini)
                     {
                         Note nnnote = note.Clone();
+                        nnnote.Starttime = nnnote.Starttime + bb.StartTime;
                         if (yuyuyu == 0 && first)
                         {
                             nnnote.Starttime = nnnote.Starttime - 2;
                         }
                         else if (yuyuyu == 0 && !first)
                         {
-                            nnnote.Starttime = lini[1].Starttime - 2;
+                            nnnote.Starttime = lini[1].Starttime + bb.StartTime - 2;
                         }
                         noteli.Add(nnnote);
                         yuyuyu++;

@@ -172,24 +172,27 @@ namespace EVVETIX
         //变更鼓类型
         public void ChangeDrum(string noteid, DrumType drum)
         {
-            // The family of the target drum picks the branch. A note in the same family only gets
+            // The hand or foot lists holding the note pick the branch, and the family of its
+            // current drum (Noteid) decides whether it stays. A note in the same family only gets
             // a new Noteid; its Drumtype field is left as it was.
-            if (ComData.CheckHandtype(drum) == HandType.hand)
+            if (ComData.CheckExsit(NormalHands, noteid) || ComData.CheckExsit(HandsRestsymbol, noteid) || LegatoHands.Exists(l => ComData.CheckExsit(l, noteid)))
             {
                 foreach (var item in NormalHands)
                 {
                     if (item.Id.Equals(noteid))
                     {
-                        if (ComData.CheckHandtype(item.Drumtype) == ComData.CheckHandtype(drum))
+                        if (ComData.CheckHandtype((DrumType)item.Noteid) == ComData.CheckHandtype(drum))
                         {
                             item.Noteid = (int)drum;
                         }
                         else
                         {
-                            // A hand note moved to a foot drum is replaced by a hand rest of
-                            // matching length at the same time. No foot note is added in this
-                            // branch.
+                            // A hand note moved to a foot drum leaves a hand rest of matching
+                            // length behind, and a copy with the new drum goes to NormalFoots.
                             AddHandsRestsymbol(item.Starttime, ChnageNotetypeToRestsymbol(item.Type));
+                            Note note = item.Clone();
+                            note.Noteid = (int)drum;
+                            NormalFoots.Add(note);
                             NormalHands.Remove(item);
                             // break is needed after Remove, because changing the list ends the
                             // foreach.
@@ -244,7 +247,7 @@ namespace EVVETIX
                 {
                     if (item.Id.Equals(noteid))
                     {
-                        if (ComData.CheckHandtype(item.Drumtype) == ComData.CheckHandtype(drum))
+                        if (ComData.CheckHandtype((DrumType)item.Noteid) == ComData.CheckHandtype(drum))
                         {
                             item.Noteid = (int)drum;
                         }
@@ -954,7 +957,8 @@ namespace EVVETIX
         /// <param name="noteid"></param>
         public void ChangeNoteType(BtnNoteType notetype, string noteid)
         {
-            // The switch only sets the value; there is no early return as in ChangeNULLNoteType.
+            // 9999 marks "no note type": the dot buttons and unknown buttons keep it, and the
+            // method returns without changes, as ChangeNULLNoteType does.
             NoteType tempnotetype = (NoteType)9999;
             switch (notetype)
             {
@@ -977,6 +981,7 @@ namespace EVVETIX
                 default:
                     break;
             }
+            if (tempnotetype == (NoteType)9999) return;//类型未改变，无需改变
             // Feet are searched before hands, and the method returns after the first list holding
             // the Id.
             bool change = false;

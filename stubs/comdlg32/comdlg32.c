@@ -1,6 +1,7 @@
 /* Stand-in for the Windows file dialog (Comdlg32.dll): GetOpenFileName and GetSaveFileName print
  * the dialog's title and take the chosen path from the next line of standard input. An empty line
- * is a cancel. Input is read a byte at a time, so nothing after that line is taken. */
+ * is a cancel, and so is a file that does not exist where the flags ask for one. Input is read a
+ * byte at a time, so nothing after that line is taken. */
 #include <stdio.h>
 #include <string.h>
 #include <unistd.h>
@@ -43,6 +44,10 @@ static int ask(OpenFileName *ofn)
         }
     }
     ofn->file[n] = '\0';
+    /* OFN_FILEMUSTEXIST: a name of no existing file is not taken. */
+    if ((ofn->flags & 0x1000) && access(ofn->file, F_OK) != 0) {
+        return 0;
+    }
     return n > 0;
 }
 
