@@ -1,4 +1,4 @@
-using cn.Eric.Json;
+using LitJson;
 using EVVETIX;
 using System;
 using System.Collections;

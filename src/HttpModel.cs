@@ -1,4 +1,4 @@
-using cn.Eric.Json;
+using LitJson;
 using System.Security.Cryptography;
 using System.Text;
 using System;

@@ -6,7 +6,7 @@ using UnityEngine.EventSystems;
 using TinyTeam.UI;
 using MusicSheet;
 using AnasysSheet;
-using EricJson;
+using LitJson;
 using System.IO;
 
 public class MainPanel_UI : TTUIPage

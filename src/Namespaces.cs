@@ -2,7 +2,3 @@
 namespace MusicSheet
 {
 }
-
-namespace EricJson
-{
-}

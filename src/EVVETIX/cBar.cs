@@ -141,7 +141,7 @@ namespace EVVETIX
         public string ToJason()
         {
             // Holds only the bar header; the note lists are not written.
-            cn.Eric.Json.JsonData js = new cn.Eric.Json.JsonData();
+            LitJson.JsonData js = new LitJson.JsonData();
             js["ID"] = ID;
             js["Tempo"] = tempo;
             js["StartTime"] = starttime;
