@@ -1,99 +1,63 @@
 using UnityEngine;
-using System.Runtime.InteropServices;
 
-
-public class DllTest
-{
-    /// <summary>
-    /// Comdlg32.dll exists only on Windows. Elsewhere these calls throw DllNotFoundException. [In,
-    /// Out] copies dialog results back into ofn.
-    /// </summary>
-    [DllImport("Comdlg32.dll", SetLastError = true, ThrowOnUnmappableChar = true, CharSet = CharSet.Auto)]
-    public static extern bool GetOpenFileName([In, Out] OpenFileName ofn);
-
-    [DllImport("Comdlg32.dll", SetLastError = true, ThrowOnUnmappableChar = true, CharSet = CharSet.Auto)]
-    public static extern bool GetSaveFileName([In, Out] OpenFileName ofn);
-
-    public static bool GetOpenFileName1([In, Out] OpenFileName ofn)
-    {
-        return GetOpenFileName(ofn);
-    }
-    public static bool GetSaveFileName1([In, Out] OpenFileName ofn)
-    {
-        return GetSaveFileName(ofn);
-    }
-}
-public class TimeTick : MonoBehaviour
-{
-    /// <summary>
-    /// Static, so all TimeTick instances share one counter.
-    /// </summary>
-    static float timetemp = 0;
+/// <summary>
+/// Raises this button 10 units when a NoteAttribute event carries its name, and lowers it when
+/// another name arrives while it is raised.
+/// </summary>
+public class buttonmove : MonoBehaviour {
+private Vector3 Orgin_position;
+private Vector3 Target_position;
+    private Vector3 fromVector3;
+    private Vector3 toVector3; 
+    private float timebox;
+    private float time = 1.0f;
+    public string id = string.Empty;
     // Use this for initialization
-    void Start()
-    {
-
+    void Awake() {
+        EventDispatcher.global.AddListener<string>("NoteAttribute", OnNoteAttribute);
+            Orgin_position = gameObject.transform.localPosition;
+            Target_position = Orgin_position;
+            Target_position.y += 10;
+        fromVector3 = Orgin_position;
+        toVector3 = Orgin_position;
+        id = name;
     }
-
-    // Update is called once per frame
-    void Update()
+    public void OnNoteAttribute(string data)
     {
-
-        timetemp += Time.deltaTime;
-        // Counts scaled frame time, so the counter stops while Time.timeScale is 0. Resetting to 0
-        // drops any overshoot past 30.
-        if (timetemp >= 30)
+        // id is the GameObject name, set in Awake.
+        if (data.Equals(id))
         {
-            timetemp = 0;
-            EXML.Save("backup");
-        }
-        if (Input.GetKeyDown(KeyCode.LeftShift) || Input.GetKeyDown(KeyCode.RightShift))
-        {
-            // Holding Shift turns on multi-copy mode and starts a fresh bar selection. Releasing
-            // Shift turns it off.
-            ComData.Mulit_COPY_LOCKED = true;
-            if (ComData.Mulit_SELECT_BARS.Count != 0)
-            {
-                ComData.Mulit_SELECT_BARS.Clear();
-            }
-            Debug.Log(string.Format("开启批量复制模式{0}", 0));
-        }
-        if (Input.GetKeyUp(KeyCode.LeftShift) || Input.GetKeyUp(KeyCode.RightShift))
-        {
-            ComData.Mulit_COPY_LOCKED = false;
-            Debug.Log(string.Format("关闭批量复制模式{0}", -1));
-        }
-        //测试左右键转换
-        if (Input.GetKeyDown(KeyCode.L))//左键
-        {
-            // L sends 1 and R sends 2.
-            EventDispatcher.global.Dispatch<int>("RightLeft", 1);
-        }
-        if (Input.GetKeyDown(KeyCode.R))//右键
-        {
-            EventDispatcher.global.Dispatch<int>("RightLeft", 2);
-        }
-        if (Input.GetKeyDown(KeyCode.H))
-        {
-            EventDispatcher.global.Dispatch<BtnNoteType>("NoteType", BtnNoteType.hardnotes);
-        }
-        if (Input.GetKeyDown(KeyCode.LeftArrow))
-        {
-            // This return ends Update for the frame, so a RightArrow press in the same frame is
-            // ignored.
-            if (ComData.SelectBar == null)
+            // Unity's Vector3 == compares approximately, so a button already raised is left alone.
+            if (gameObject.transform.localPosition == Target_position)
             {
                 return;
             }
-            EventDispatcher.global.Dispatch<bool>("LeftRightArrow", true);
+            fromVector3 = Orgin_position;
+            toVector3 = Target_position;
+            timebox = 0.0f;
+            return;
         }
-        if (Input.GetKeyDown(KeyCode.RightArrow))
+        if (gameObject.transform.localPosition == Target_position)
         {
-            if (ComData.SelectBar == null)
-            {
-                return;
-            }
-            EventDispatcher.global.Dispatch<bool>("LeftRightArrow", false);
+            fromVector3 = Target_position;
+            toVector3 = Orgin_position;
+            timebox = 0.0f;
+            return;
         }
+    }
+    void OnDestroy() {
+        EventDispatcher.global.RemoveListener<string>("NoteAttribute", OnNoteAttribute);
+    }
+    void Start() {
+    }
+    void Update () {
+		if(gameObject.transform.localPosition == toVector3)
+        {
+            return;
+        }
+        // timebox grows by 10 per second against time 1.0, so a move takes about 0.1 s. Lerp
+        // clamps at the target, which lets the equality check above stop updates.
+        timebox += Time.deltaTime * 10;
+        gameObject.transform.localPosition = new Vector3(gameObject.transform.localPosition.x, Mathf.Lerp(fromVector3.y, toVector3.y, timebox / time), gameObject.transform.localPosition.z);
     }
 }
