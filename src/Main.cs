@@ -43,14 +43,14 @@ public class Main : MonoBehaviour
         realWidth = UnityEngine.Screen.width;
         realHight = UnityEngine.Screen.height;
         //计算真实宽高比与设计宽高比，缩放
-        float num1 = designWidth / designHight;
-        float num2 = realWidth / realHight;
+        float designAspect = designWidth / designHight;
+        float realAspect = realWidth / realHight;
         // A screen narrower than the design aspect ratio (1360/768) gives a non-zero factor and
         // matches width. Otherwise height is matched.
-        if (num2 < num1)
+        if (realAspect < designAspect)
         {
             //适配计算后的缩放值
-            realMatchfactor = num1 / num2;
+            realMatchfactor = designAspect / realAspect;
         }
         CanvasScaler scaler = this.transform.GetComponent<CanvasScaler>();
         if (realMatchfactor == 0)
@@ -426,7 +426,7 @@ public class Main : MonoBehaviour
             return;
         }
         cBar b = new cBar();
-        int Ticks = 480;
+        int Ticks = MidiSave.Ticks;
         if (ComData.rhythm == null)
         {
             Notice_UI.alarmstr = "节拍类型未选择！";
@@ -715,7 +715,6 @@ public class Main : MonoBehaviour
             default:
                 break;
         }
-        int dataindex = (int)ComData.lytype;
         LybtnObject.GetComponent<Image>().sprite = Resources.Load<Sprite>(
                    string.Format("DotSoundsMode/Image/b_{0}", (int)ComData.lytype)
                    );
@@ -832,11 +831,11 @@ public class Main : MonoBehaviour
             if (item.Denominator == 8)
             {
 
-                item.Ticks = 240;
+                item.Ticks = MidiSave.Ticks / 2;
             }
             else
             {
-                item.Ticks = 480;
+                item.Ticks = MidiSave.Ticks;
             }
             if (isfirst)
             {
@@ -1045,9 +1044,8 @@ public class Main : MonoBehaviour
                 drumnotetype = AnasysSheet.NoteType.Quarter; break;
         }
 
-        // A value of 0 from CheckHandtype routes the drum to the hand line, and any other value
-        // routes it to the foot line.
-        if ((int)ComData.CheckHandtype(dtype) == 0)
+        // A hand drum goes to the hand line, and any other to the foot line.
+        if (ComData.CheckHandtype(dtype) == HandType.hand)
         {
             ComData.SelectBar.AddNormalHand(dtype, drumnotetype);
         }
@@ -1087,7 +1085,7 @@ public class Main : MonoBehaviour
     public void OnNnewmeasureClick(int data)
     {
         cBar b = new cBar();
-        int Ticks = 480;
+        int Ticks = MidiSave.Ticks;
         if (ComData.rhythm == null)
         {
             Notice_UI.alarmstr = "节拍类型未选择！";

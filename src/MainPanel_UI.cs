@@ -34,8 +34,7 @@ public class MainPanel_UI : TTUIPage
         if (string.IsNullOrEmpty(str))
             return;
         string[] remember = str.Split('|');
-        string trueTemp = "true";
-        if (remember[0].ToLower() == trueTemp)
+        if (remember[0].ToLower() == "true")
             IsRemeberUserName = true;
         else
             IsRemeberUserName = false;
@@ -163,10 +162,10 @@ public class MainPanel_UI : TTUIPage
 
         transform.Find("C1/bannerbutton/saveTempo").GetComponent<Button>().onClick.AddListener(() =>
         {
-            int intt;
-            if (!int.TryParse(gameObject.transform.Find("C1/bannerbutton/InputField").GetComponent<InputField>().text, out intt))
+            int tempo;
+            if (!int.TryParse(gameObject.transform.Find("C1/bannerbutton/InputField").GetComponent<InputField>().text, out tempo))
                 return;
-            EventDispatcher.global.Dispatch<int>("OnTempChange", intt);
+            EventDispatcher.global.Dispatch<int>("OnTempChange", tempo);
         });
 
         //添加小节。

@@ -315,11 +315,11 @@ namespace EVVETIX
                     // 32nd notes per quarter.
                     if (nLastDenominator == 4)
                     {
-                        temp.Value = new byte[] { (byte)(nLastNumerator), (byte)2, (byte)24, (byte)8 };
+                        temp.Value = new byte[] { (byte)(nLastNumerator), 2, 24, 8 };
                     }
                     else
                     {
-                        temp.Value = new byte[] { (byte)(nLastNumerator), (byte)System.Numerics.BitOperations.Log2((uint)nLastDenominator), (byte)24, (byte)8 };
+                        temp.Value = new byte[] { (byte)(nLastNumerator), (byte)System.Numerics.BitOperations.Log2((uint)nLastDenominator), 24, 8 };
                     }
                     temp.StartTime = bar.StartTime;
                     ConfigEvent.Add(temp);
@@ -414,20 +414,20 @@ namespace EVVETIX
                     {
                         first = true;
                     }
-                    int yuyuyu = 0;
+                    int index = 0;
                     foreach (Note note in lini)
                     {
                         Note nnnote = note.Clone();
                         nnnote.Starttime = nnnote.Starttime + bb.StartTime;
-                        if (yuyuyu == 0 && first)
+                        if (index == 0 && first)
                         {
                             nnnote.Starttime = nnnote.Starttime - 2;
-                        }else if(yuyuyu == 0 && !first)
+                        }else if(index == 0 && !first)
                         {
                             nnnote.Starttime = lini[1].Starttime + bb.StartTime - 2;
                         }
                         noteli.Add(nnnote);
-                        yuyuyu++;
+                        index++;
                     }
                 }
                 foreach (List<Note> lini in bb.YYFoots)
@@ -437,21 +437,21 @@ namespace EVVETIX
                     {
                         first = true;
                     }
-                    int yuyuyu = 0;
+                    int index = 0;
                     foreach (Note note in lini)
                     {
                         Note nnnote = note.Clone();
                         nnnote.Starttime = nnnote.Starttime + bb.StartTime;
-                        if (yuyuyu == 0 && first)
+                        if (index == 0 && first)
                         {
                             nnnote.Starttime = nnnote.Starttime - 2;
                         }
-                        else if (yuyuyu == 0 && !first)
+                        else if (index == 0 && !first)
                         {
                             nnnote.Starttime = lini[1].Starttime + bb.StartTime - 2;
                         }
                         noteli.Add(nnnote);
-                        yuyuyu++;
+                        index++;
                     }
                 }
             }
@@ -501,7 +501,7 @@ namespace EVVETIX
                     bool FirstOne1 = false;
                     foreach (Note note1 in NoteLiAtTime)
                     {
-                        MidiSheetMusic.MidiEvent temp1 = new MidiSheetMusic.MidiEvent();
+                        MidiSheetMusic.MidiEvent temp1;
                         if (!FirstOne1)
                         {
                             temp1 = MidiSave.NoteOn(note1.Noteid, (byte)(note1.Velocity), note1.Starttime, note1.Starttime);
@@ -530,7 +530,7 @@ namespace EVVETIX
                     }
                     foreach (Note note1 in NoteLiAtTime)
                     {
-                        MidiSheetMusic.MidiEvent temp1 = new MidiSheetMusic.MidiEvent();
+                        MidiSheetMusic.MidiEvent temp1;
                         if (!FirstOne1)
                         {
                             // This delta is measured from the chord start, which matches the
@@ -559,7 +559,7 @@ namespace EVVETIX
                     bool FirstOne1 = false;
                     foreach (Note note1 in NoteLiAtTime)
                     {
-                        MidiSheetMusic.MidiEvent temp1 = new MidiSheetMusic.MidiEvent();
+                        MidiSheetMusic.MidiEvent temp1;
                         if (!FirstOne1)
                         {
                             // The delta is measured from the last event written, which is the
@@ -587,7 +587,7 @@ namespace EVVETIX
                     }
                     foreach (Note note1 in NoteLiAtTime)
                     {
-                        MidiSheetMusic.MidiEvent temp1 = new MidiSheetMusic.MidiEvent();
+                        MidiSheetMusic.MidiEvent temp1;
                         if (!FirstOne1)
                         {
                             temp1 = MidiSave.NoteOff(note1.Noteid, (endtime), (endtime - note1.Starttime));

@@ -208,9 +208,8 @@ namespace EVVETIX
                         // to the hand or foot list by the target's family, unless that Id is
                         // already there.
                         Note note = item.Clone();
-                        NoteType noteType = ChnageRestsymbolToNotetype(item.Type);
                         note.Noteid = (int)drum;
-                        note.Type = noteType;
+                        note.Type = ChnageRestsymbolToNotetype(item.Type);
 
                         if (ComData.CheckHandtype(drum) == HandType.hand)
                         {
@@ -273,8 +272,7 @@ namespace EVVETIX
                     if (item.Id.Equals(noteid))
                     {
                         Note note = item.Clone();
-                        NoteType noteType = ChnageRestsymbolToNotetype(item.Type);
-                        note.Type = noteType;
+                        note.Type = ChnageRestsymbolToNotetype(item.Type);
                         note.Noteid = (int)drum;
 
                         if (ComData.CheckHandtype(drum) == HandType.hand)
@@ -1160,10 +1158,10 @@ namespace EVVETIX
             notestr.Q_id = CaculateQid(numerator, notestr.Starttime);
             notestr.Type = notetype;
             //检查时间是否超过小节
-            int ticks = numerator * this.ticks;
+            int barlength = numerator * this.ticks;
             // Overflow example with 4 beats of 480: a quarter at 1680 ends at 2160, past 1920, so
             // it is dropped.
-            if (notestr.Starttime + delaytime(notestr.Type) > ticks)
+            if (notestr.Starttime + delaytime(notestr.Type) > barlength)
             {
                 return;
             }
@@ -1279,8 +1277,8 @@ namespace EVVETIX
             notestr.Q_id = CaculateQid(numerator, notestr.Starttime);
             notestr.Type = notetype;
             //检查时间是否超过小节
-            int ticks = numerator * this.ticks;
-            if (notestr.Starttime + delaytime(notestr.Type) >ticks)
+            int barlength = numerator * this.ticks;
+            if (notestr.Starttime + delaytime(notestr.Type) >barlength)
             {
                 return;
             }
@@ -1347,8 +1345,8 @@ namespace EVVETIX
         /// <returns></returns>
         public NoteType ChnageNotetypeToRestsymbol(NoteType type)
         {
-            // Types not listed, including tuplets, come back as (NoteType)0.
-            NoteType Restsymbol = (NoteType)0;
+            // Types not listed, including tuplets, come back as nullnotes.
+            NoteType Restsymbol = NoteType.nullnotes;
             switch (type)
             {
                 case NoteType.FootWhole:
@@ -1390,8 +1388,8 @@ namespace EVVETIX
         /// <returns></returns>
         public NoteType ChnageRestsymbolToNotetype(NoteType type)
         {
-            // Types not listed come back as (NoteType)0.
-            NoteType Restsymbol = (NoteType)0;
+            // Types not listed come back as nullnotes.
+            NoteType Restsymbol = NoteType.nullnotes;
             switch (type)
             {
                 case NoteType.FootWholeRest:
@@ -1542,24 +1540,23 @@ namespace EVVETIX
                 }
                 if (HandsRestsymbol.Count > 0)
                 {
-                    Note tempnote1 = HandsRestsymbol[HandsRestsymbol.Count - 1];
+                    Note lastrest = HandsRestsymbol[HandsRestsymbol.Count - 1];
                     // The comparison is >=, so on equal start times the list checked later wins:
                     // rests beat normal notes, and tuplets beat both.
-                    if (tempnote1.Starttime >= tempnote.Starttime)
+                    if (lastrest.Starttime >= tempnote.Starttime)
                     {
-                        tempnote = tempnote1;
+                        tempnote = lastrest;
                     }
                 }
                 if (LegatoHands.Count > 0)
                 {
-                    List<Note> templist = LegatoHands[LegatoHands.Count - 1];
                     // A tuplet counts by its first note's start, and its whole span is added
-                    // below. This reads templist[0], so every stored group must be non-empty.
-                    // DeleteNote keeps that true by dropping the whole group.
-                    Note tempnote4 = templist[0];
-                    if (tempnote4.Starttime >= tempnote.Starttime)
+                    // below. This reads the group's first note, so every stored group must be
+                    // non-empty. DeleteNote keeps that true by dropping the whole group.
+                    Note lastlegato = LegatoHands[LegatoHands.Count - 1][0];
+                    if (lastlegato.Starttime >= tempnote.Starttime)
                     {
-                        tempnote = tempnote4;
+                        tempnote = lastlegato;
                     }
                 }
             }
@@ -1569,34 +1566,33 @@ namespace EVVETIX
                 // only if it starts at or after that Note's default Starttime.
                 if (NormalFoots.Count > 0)
                 {
-                    Note tempnote2 = NormalFoots[NormalFoots.Count - 1];
-                    if (tempnote2.Starttime >= tempnote.Starttime)
+                    Note lastnote = NormalFoots[NormalFoots.Count - 1];
+                    if (lastnote.Starttime >= tempnote.Starttime)
                     {
-                        tempnote = tempnote2;
+                        tempnote = lastnote;
                     }
                 }
                 if (FootsRestsymbol.Count > 0)
                 {
-                    Note tempnote1 = FootsRestsymbol[FootsRestsymbol.Count - 1];
-                    if (tempnote1.Starttime >= tempnote.Starttime)
+                    Note lastrest = FootsRestsymbol[FootsRestsymbol.Count - 1];
+                    if (lastrest.Starttime >= tempnote.Starttime)
                     {
-                        tempnote = tempnote1;
+                        tempnote = lastrest;
                     }
                 }
                 if (LegatoFoots.Count > 0)
                 {
-                    List<Note> templist = LegatoFoots[LegatoFoots.Count - 1];
-                    Note tempnote4 = templist[0];
-                    if (tempnote4.Starttime >= tempnote.Starttime)
+                    Note lastlegato = LegatoFoots[LegatoFoots.Count - 1][0];
+                    if (lastlegato.Starttime >= tempnote.Starttime)
                     {
-                        tempnote = tempnote4;
+                        tempnote = lastlegato;
                     }
                 }
             }
             int stime = 0;
             // Spacing uses a fixed 480 per quarter, not the bar's Ticks. So a HandEighth at 960
             // puts the next note at 960 + 240 = 1200, whatever Ticks holds.
-            int f = 480;
+            int f = MidiSave.Ticks;
             switch (tempnote.Type)
             {
                 case NoteType.HandQuarter:
