@@ -243,70 +243,70 @@ public class Bar_Box_func : MonoBehaviour {
         GameObject tempobj = null;
 
 
-        switch (nll[0].Noteid) {
-            case 36:
+        switch ((DrumType)nll[0].Noteid) {
+            case DrumType.kick:
                 tempobj = Instantiate(Resources.Load(path + "Kick")) as GameObject;
                 tempsprite = Resources.Load<Sprite>("DotSoundsMode/Image/Music_Note/Kick");
                 // y_scale is the height given to each inner "bar" stem, so that it matches the
                 // chosen drum's head.
                 y_scale = 20.0f;
                 break;
-            case 49:
+            case DrumType.crash1:
                 tempobj = Instantiate(Resources.Load(path + "Crash1")) as GameObject;
                 tempsprite = Resources.Load<Sprite>("DotSoundsMode/Image/Music_Note/Crash1");
                 y_scale = 19.5f;
                 break;
-            case 57:
+            case DrumType.crash2:
                 tempobj = Instantiate(Resources.Load(path + "Crash2")) as GameObject;
                 tempsprite = Resources.Load<Sprite>("DotSoundsMode/Image/Music_Note/Crash2");
                 y_scale = 17.5f;
                 break;
-            case 42:
+            case DrumType.hhclosed:
                 tempobj = Instantiate(Resources.Load(path + "CloseHitHat")) as GameObject;
                 tempsprite = Resources.Load<Sprite>("DotSoundsMode/Image/Music_Note/CloseHitHat");
                 y_scale = 17.5f;
                 break;
-            case 46:
+            case DrumType.hhopen:
                 tempobj = Instantiate(Resources.Load(path + "OpenHitHat")) as GameObject;
                 tempsprite = Resources.Load<Sprite>("DotSoundsMode/Image/Music_Note/OpenHitHat");
                 y_scale = 19.5f;
                 break;
-            case 44:
+            case DrumType.hhpredal:
                 tempobj = Instantiate(Resources.Load(path + "Hihatpredal")) as GameObject;
                 tempsprite = Resources.Load<Sprite>("DotSoundsMode/Image/Music_Note/Hihatpredal");
                 y_scale = 17.5f;
                 break;
-            case 51:
+            case DrumType.ride:
                 tempobj = Instantiate(Resources.Load(path + "Ride")) as GameObject;
                 tempsprite = Resources.Load<Sprite>("DotSoundsMode/Image/Music_Note/ride");
                 y_scale = 26.0f;
                 break;
-            case 53:
+            case DrumType.ridebell:
                 tempobj = Instantiate(Resources.Load(path + "RideBell")) as GameObject;
                 tempsprite = Resources.Load<Sprite>("DotSoundsMode/Image/Music_Note/Ride-bell");
                 y_scale = 26.0f;
                 break;
-            case 38:
+            case DrumType.snare:
                 tempobj = Instantiate(Resources.Load(path + "Snare")) as GameObject;
                 tempsprite = Resources.Load<Sprite>("DotSoundsMode/Image/Music_Note/Tom1");
                 y_scale = 20.0f;
                 break;
-            case 37:
+            case DrumType.snareRim:
                 tempobj = Instantiate(Resources.Load(path + "Snarebell")) as GameObject;
                 tempsprite = Resources.Load<Sprite>("DotSoundsMode/Image/Music_Note/SnareBell");
                 y_scale = 17.5f;
                 break;
-            case 47:
+            case DrumType.tom1:
                 tempobj = Instantiate(Resources.Load(path + "Tom1")) as GameObject;
                 tempsprite = Resources.Load<Sprite>("DotSoundsMode/Image/Music_Note/Tom1");
                 y_scale = 20.0f;
                 break;
-            case 45:
+            case DrumType.tom2:
                 tempobj = Instantiate(Resources.Load(path + "Tom2")) as GameObject;
                 tempsprite = Resources.Load<Sprite>("DotSoundsMode/Image/Music_Note/Tom1");
                 y_scale = 20.0f;
                 break;
-            case 43:
+            case DrumType.tom3:
                 tempobj = Instantiate(Resources.Load(path + "Tom3")) as GameObject;
                 tempsprite = Resources.Load<Sprite>("DotSoundsMode/Image/Music_Note/Tom1");
                 y_scale = 20.0f;
@@ -432,44 +432,44 @@ public class Bar_Box_func : MonoBehaviour {
         string path = "DotSoundsMode/UIPrefab/" + GrobalVariable.View_Type + "/";
         foreach (Note nt in notelist) {
             GameObject tempobj = null;
-            switch (nt.Noteid) {
-                case 36:
+            switch ((DrumType)nt.Noteid) {
+                case DrumType.kick:
                     tempobj = Instantiate(Resources.Load(path + "Kick")) as GameObject;
                     break;
-                case 49:
+                case DrumType.crash1:
                     tempobj = Instantiate(Resources.Load(path + "Crash1")) as GameObject;
                     break;
-                case 57:
+                case DrumType.crash2:
                     tempobj = Instantiate(Resources.Load(path + "Crash2")) as GameObject;
                     break;
-                case 42:
+                case DrumType.hhclosed:
                     tempobj = Instantiate(Resources.Load(path + "CloseHitHat")) as GameObject;
                     break;
-                case 46:
+                case DrumType.hhopen:
                     tempobj = Instantiate(Resources.Load(path + "OpenHitHat")) as GameObject;
                     break;
-                case 44:
+                case DrumType.hhpredal:
                     tempobj = Instantiate(Resources.Load(path + "Hihatpredal")) as GameObject;
                     break;
-                case 51:
+                case DrumType.ride:
                     tempobj = Instantiate(Resources.Load(path + "Ride")) as GameObject;
                     break;
-                case 53:
+                case DrumType.ridebell:
                     tempobj = Instantiate(Resources.Load(path + "RideBell")) as GameObject;
                     break;
-                case 38:
+                case DrumType.snare:
                     tempobj = Instantiate(Resources.Load(path + "Snare")) as GameObject;
                     break;
-                case 37:
+                case DrumType.snareRim:
                     tempobj = Instantiate(Resources.Load(path + "SnareBell")) as GameObject;
                     break;
-                case 47:
+                case DrumType.tom1:
                     tempobj = Instantiate(Resources.Load(path + "Tom1")) as GameObject;
                     break;
-                case 45:
+                case DrumType.tom2:
                     tempobj = Instantiate(Resources.Load(path + "Tom2")) as GameObject;
                     break;
-                case 43:
+                case DrumType.tom3:
                     tempobj = Instantiate(Resources.Load(path + "Tom3")) as GameObject;
                     break;
                 default:
@@ -739,11 +739,11 @@ public class Bar_Box_func : MonoBehaviour {
         string path = "DotSoundsMode/UIPrefab/" + GrobalVariable.View_Type + "/";
         foreach (Note nt in notelist) {
             GameObject tempobj = null;
-            switch (nt.Noteid) {
-                case 36:
+            switch ((DrumType)nt.Noteid) {
+                case DrumType.kick:
                     tempobj = Instantiate(Resources.Load(path + "Kick")) as GameObject;
                     break;
-                case 44:
+                case DrumType.hhpredal:
                     tempobj = Instantiate(Resources.Load(path + "Hihatpredal")) as GameObject;
                     break;
                 default:
@@ -1040,21 +1040,7 @@ public class Bar_Box_func : MonoBehaviour {
             return;
         }
 
-        // Group_Note_count counts the non-split notes.
-        int FindmaxgroupID = 1;
-        bool Solo = true;
-        int Group_Note_count = 0;
         float localscale = gameObject.GetComponent<RectTransform>().rect.width;
-
-        foreach (Note nt in nll) {
-            if (nt.Noteid != -2) {
-                Group_Note_count++;
-            }
-        }
-
-        if (Group_Note_count > 1) {
-            Solo = false;
-        }
 
         foreach (Note nt in nll) {
             GameObject tempobj = null;
@@ -1077,44 +1063,44 @@ public class Bar_Box_func : MonoBehaviour {
                 // size.
                 tempobj.GetComponent<RectTransform>().sizeDelta = new Vector2(12, 21);
             } else {
-                switch (nt.Noteid) {
-                    case 36:
+                switch ((DrumType)nt.Noteid) {
+                    case DrumType.kick:
                         tempobj = Instantiate(Resources.Load(path + "Kick")) as GameObject;
                         break;
-                    case 49:
+                    case DrumType.crash1:
                         tempobj = Instantiate(Resources.Load(path + "Crash1")) as GameObject;
                         break;
-                    case 57:
+                    case DrumType.crash2:
                         tempobj = Instantiate(Resources.Load(path + "Crash2")) as GameObject;
                         break;
-                    case 42:
+                    case DrumType.hhclosed:
                         tempobj = Instantiate(Resources.Load(path + "CloseHitHat")) as GameObject;
                         break;
-                    case 46:
+                    case DrumType.hhopen:
                         tempobj = Instantiate(Resources.Load(path + "OpenHitHat")) as GameObject;
                         break;
-                    case 44:
+                    case DrumType.hhpredal:
                         tempobj = Instantiate(Resources.Load(path + "Hihatpredal")) as GameObject;
                         break;
-                    case 51:
+                    case DrumType.ride:
                         tempobj = Instantiate(Resources.Load(path + "Ride")) as GameObject;
                         break;
-                    case 53:
+                    case DrumType.ridebell:
                         tempobj = Instantiate(Resources.Load(path + "RideBell")) as GameObject;
                         break;
-                    case 38:
+                    case DrumType.snare:
                         tempobj = Instantiate(Resources.Load(path + "Snare")) as GameObject;
                         break;
-                    case 37:
+                    case DrumType.snareRim:
                         tempobj = Instantiate(Resources.Load(path + "Snarebell")) as GameObject;
                         break;
-                    case 47:
+                    case DrumType.tom1:
                         tempobj = Instantiate(Resources.Load(path + "Tom1")) as GameObject;
                         break;
-                    case 45:
+                    case DrumType.tom2:
                         tempobj = Instantiate(Resources.Load(path + "Tom2")) as GameObject;
                         break;
-                    case 43:
+                    case DrumType.tom3:
                         tempobj = Instantiate(Resources.Load(path + "Tom3")) as GameObject;
                         break;
                     default:
@@ -1187,10 +1173,10 @@ public class Bar_Box_func : MonoBehaviour {
 
         // The tuplet type is taken from the first note that is not a split marker. The value 9999
         // matches no case, so an all-split group gets no beams and no number.
-        NoteType tempG4Type = (NoteType)9999;
+        NoteType legatoType = (NoteType)9999;
         for (int i = 0; i < nll.Count; i++) {
             if (nll[i].Noteid == -2) continue;
-            tempG4Type = nll[i].Type;
+            legatoType = nll[i].Type;
             break;
         }
 
@@ -1201,7 +1187,7 @@ public class Bar_Box_func : MonoBehaviour {
         Note Endnote = null;
         Vector2 v1 = Vector2.zero, v2 = Vector2.zero;
 
-        List<List<Note>> temptttlist = new List<List<Note>>();
+        List<List<Note>> runlist = new List<List<Note>>();
         List<Note> tempgroup = new List<Note>();
 
         // Notes are cut into runs at each -2 marker. Each run is copied before tempgroup is
@@ -1213,7 +1199,7 @@ public class Bar_Box_func : MonoBehaviour {
                     copygroup.Add(gnt);
                 }
                 if (copygroup.Count > 0) {
-                    temptttlist.Add(copygroup);
+                    runlist.Add(copygroup);
                 }
                 tempgroup.Clear();
             } else {
@@ -1222,25 +1208,25 @@ public class Bar_Box_func : MonoBehaviour {
         }
         // The last run is added without a copy or a count check. Empty runs are skipped in the
         // loop below.
-        temptttlist.Add(tempgroup);
+        runlist.Add(tempgroup);
 
 
-        for (int i = 0; i < temptttlist.Count; i++) {
-            if (temptttlist[i].Count == 0) {
+        for (int i = 0; i < runlist.Count; i++) {
+            if (runlist[i].Count == 0) {
                 continue;
             }
 
-            startNote = temptttlist[i][0];
-            Endnote = temptttlist[i][temptttlist[i].Count - 1];
+            startNote = runlist[i][0];
+            Endnote = runlist[i][runlist[i].Count - 1];
 
             // A run whose first and last notes share a start time is a single stroke. It gets a
             // flag on its head instead of a beam.
             if (startNote.Starttime == Endnote.Starttime) {
-                if (!lr_obj_list.ContainsKey(temptttlist[i][0].Starttime)) {
+                if (!lr_obj_list.ContainsKey(runlist[i][0].Starttime)) {
                     continue;
                 }
 
-                switch (tempG4Type) {
+                switch (legatoType) {
                     case NoteType.Triplet_Eight:   // 加入八分音符上面的線
                         if (hand) {
                             lr_obj_list[startNote.Starttime].transform.Find("bar/h").GetComponent<Image>().sprite = GrobalVariable.Get_Sprite_From_Resources("DotSoundsMode/Image/Music_Note/8fen_header");
@@ -1278,7 +1264,7 @@ public class Bar_Box_func : MonoBehaviour {
                     v1_shift = -7.5f;
                 }
 
-                switch (tempG4Type) {
+                switch (legatoType) {
                     case NoteType.Triplet_Eight:   // 8th
                     case NoteType.Quintuplet_Eight:
                     case NoteType.Sextuplet_Eight:
@@ -1403,7 +1389,7 @@ public class Bar_Box_func : MonoBehaviour {
 
         // The number on the bracket follows the tuplet family. Undecuplet types and the 9999 value
         // leave the prefab's default number.
-        switch (tempG4Type) {
+        switch (legatoType) {
             case NoteType.Triplet_Thirdtytwo:
             case NoteType.Triplet_Sixteen:
             case NoteType.Triplet_Eight:

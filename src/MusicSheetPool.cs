@@ -62,9 +62,8 @@ public static void Instance(int _cols, int _rows, int _bar_width, int _bar_heigh
         GameObject Parent_Obj = GameObject.FindWithTag(parent_tig);
 
         max_barid = anasysheet.Bars_List[anasysheet.Bars_List.Count - 1].Bar_id;
-        for (int i = 1; i <= max_barid; i++)
+        for (int barid = 1; barid <= max_barid; barid++)
         {
-            int barid = i;
             string drag_midi_path = @"DotSoundsMode/UIPrefab/Note_HD/Bar_box_HD";
                 GameObject prefabFrefab = Object.Instantiate(Resources.Load(drag_midi_path)) as GameObject;
             // True for the first bar of each row. With 4 columns that is bars 1, 5, 9 and so on.
@@ -91,14 +90,13 @@ public static void Instance(int _cols, int _rows, int _bar_width, int _bar_heigh
     private static Vector2 GetPos(int barid, int box_height)
     {
         int col, mod, row, temp;
-        var ID = barid;
-        col = ID % (rows * cols);
-        mod = ID / (rows * cols);
+        col = barid % (rows * cols);
+        mod = barid / (rows * cols);
         if (col == 0 )
         {
             mod -= 1;
         }
-        temp = ID - mod * (rows * cols);
+        temp = barid - mod * (rows * cols);
         row = (temp - 1) / cols + 1;
         col = barid % cols;
         if (col == 0)
@@ -114,16 +112,15 @@ public static void Instance(int _cols, int _rows, int _bar_width, int _bar_heigh
 //加载barid bar数据
 public static void Load_Bar(int barid,bool first)
     {
-    int barid2 = barid;
     cBar bar = MidiSave.GetBar(barid);
-    if (Sheets.ContainsKey(barid2))
-        Sheets[barid2].SetActive(true);
+    if (Sheets.ContainsKey(barid))
+        Sheets[barid].SetActive(true);
         // Only the last bar in MidiSave.Barlist shows the end tag. The loop below clears the tag
         // on every other bar, so the tag follows the list's end when bars are added or removed.
         // Every Barlist id must be in Sheets.
         if (barid == MidiSave.Barlist[MidiSave.Barlist.Count - 1].ID)
         {
-            Sheets[barid2].transform.Find("Bar_EndTag").gameObject.SetActive(true);
+            Sheets[barid].transform.Find("Bar_EndTag").gameObject.SetActive(true);
         }
 
         foreach (var item in MidiSave.Barlist)
@@ -145,7 +142,7 @@ public static void Load_Bar(int barid,bool first)
     {
         Sheets[barid].transform.Find("Bar_Start_Line").gameObject.SetActive(true);
     }
-    Sheets[barid2].GetComponent<Bar_Box_func>().Instans_Bar_Sheet(bar, Sheets[barid], IsStart);
+    Sheets[barid].GetComponent<Bar_Box_func>().Instans_Bar_Sheet(bar, Sheets[barid], IsStart);
     // The digits are shown only on bars whose time signature changes.
     if (!bar.Changetimesigl)
     {
@@ -169,15 +166,15 @@ public static void Load_Bar(int barid,bool first)
 
     // Page is barid / (cols*rows), rounded up. With 12 per page, bar 12 is page 1 and bar 13 is
     // page 2.
-    float tempid = (barid * 1.0f) / (cols * rows);
-   int tempid1 = (int)tempid;
-    if (tempid == tempid1)
+    float pageff = (barid * 1.0f) / (cols * rows);
+   int page = (int)pageff;
+    if (pageff == page)
     {
-        ComData.CurrentPage = tempid1;
+        ComData.CurrentPage = page;
     }
     else
     {
-        ComData.CurrentPage = tempid1 + 1;
+        ComData.CurrentPage = page + 1;
     }
 
     // 1-based slot on the page. Multiples of the page size map to the last slot.
@@ -191,7 +188,7 @@ public static void Load_Bar(int barid,bool first)
     {
         Box_List[landid-1].SetActive(false);
     }
-    Box_List[landid - 1] = Sheets[barid2];
+    Box_List[landid - 1] = Sheets[barid];
     // Later slots still hold boxes from the previous page when bars load in ascending order, so
     // they are hidden until refilled.
     for (int i = landid; i < cols * rows; i++)
@@ -235,14 +232,13 @@ static GameObject Parent_Obj;
 public static UnityEngine.Vector4 GetBarPos(int barid, int box_height)
 {
     int col, mod, row, temp;
-    var ID = barid;
-    col = ID % (rows * cols);
-    mod = ID / (rows * cols);
+    col = barid % (rows * cols);
+    mod = barid / (rows * cols);
     if (col == 0)
     {
         mod -= 1;
     }
-    temp = ID - mod * (rows * cols);
+    temp = barid - mod * (rows * cols);
     row = (temp - 1) / cols + 1;
     col = barid % cols;
     if (col == 0)
@@ -288,8 +284,7 @@ public static void Create_NotePosInSheet(Anasyssheet anasy, int bar_width, int b
         int StartTime = -1;
         int ptime = -1;
         int barids = -1;
-        int OutTicks_temp = 4;
-        float singber_temp = 0f;
+        float xpos = 0f;
         Vector4 barpos = Vector4.zero;
     // With no notes, the list is left empty.
     if (anasy.Midinotes.Count <= 0)
@@ -323,8 +318,8 @@ public static void Create_NotePosInSheet(Anasyssheet anasy, int bar_width, int b
                 }
                 // Example: bar_width 400, padding 40, Numerator 4, Out_Ticks 480 and a note 960
                 // ticks into the bar give barpos.x + 40 + 360*960/1920 = barpos.x + 220.
-                singber_temp = barpos.x + temp_padding + (bar_width - temp_padding) * (note.StartTime - ptime) / (note.Numerator * anasy.Out_Ticks);
-                NotePosInSheet.Add(new SheetNotePos(new Vector2(singber_temp, -barpos.y), note.Absolutetime, (int)barpos.z, (int)barpos.w, barids, bar.Numerator, bar.Denominator, bar.Tempo));
+                xpos = barpos.x + temp_padding + (bar_width - temp_padding) * (note.StartTime - ptime) / (note.Numerator * anasy.Out_Ticks);
+                NotePosInSheet.Add(new SheetNotePos(new Vector2(xpos, -barpos.y), note.Absolutetime, (int)barpos.z, (int)barpos.w, barids, bar.Numerator, bar.Denominator, bar.Tempo));
             }
 
         }
@@ -352,15 +347,13 @@ public static void Create_BallPosInSheet(Anasyssheet anasy, int bar_width, int b
     {
         BallPosInSheet = new List<SheetNotePos>();
     }
-        int StartTime = -1;
-        int ptime = -1;
         int barids = -1;
-        int OutTicks_temp = 4;
-        float singber_temp = 0f;
+        int beats = 4;
+        float xpos = 0f;
         Vector4 barpos = Vector4.zero;
         for (int i = 0; i < anasy.Bars_List.Count; i++)
         {
-            float bar_nots_ber = (anasy.Bars_List[i].Tempo / 1000f) / anasy.Out_Ticks;
+            float ms_per_tick = (anasy.Bars_List[i].Tempo / 1000f) / anasy.Out_Ticks;
             barids = anasy.Bars_List[i].Bar_id;
             barpos = GetBarPos(barids, box_height);
             float temp_padding = 0;
@@ -373,15 +366,15 @@ public static void Create_BallPosInSheet(Anasyssheet anasy, int bar_width, int b
                 temp_padding = GrobalVariable.Padding_midle_left;
             }
 
-            OutTicks_temp = anasy.Bars_List[i].Numerator;
-            for (int j = 0; j < OutTicks_temp; j++)
+            beats = anasy.Bars_List[i].Numerator;
+            for (int j = 0; j < beats; j++)
             {
 
                 // Beat 2 of 4 sits at the padding plus half of the remaining width.
-                singber_temp = barpos.x + temp_padding + (bar_width - temp_padding) * j / OutTicks_temp;
+                xpos = barpos.x + temp_padding + (bar_width - temp_padding) * j / beats;
            
-                float time = (anasy.Bars_List[i].Absolutetime + j * anasy.Out_Ticks * bar_nots_ber);
-                    BallPosInSheet.Add(new SheetNotePos(new Vector2(singber_temp, -barpos.y), time, (int)barpos.z, (int)barpos.w, barids, OutTicks_temp, anasy.Bars_List[i].Denominator, anasy.Bars_List[i].Tempo));
+                float time = (anasy.Bars_List[i].Absolutetime + j * anasy.Out_Ticks * ms_per_tick);
+                    BallPosInSheet.Add(new SheetNotePos(new Vector2(xpos, -barpos.y), time, (int)barpos.z, (int)barpos.w, barids, beats, anasy.Bars_List[i].Denominator, anasy.Bars_List[i].Tempo));
             }
         }
 }
@@ -398,11 +391,7 @@ public static void Create_BallPosInSheet2(Anasyssheet anasy, int bar_width, int 
     {
         BallPosInSheet = new List<SheetNotePos>();
     }
-        int StartTime = -1;
-        int ptime = -1;
-        int barids = -1;
-        int OutTicks_temp = 4;
-        float singber_temp = 0f;
+        float xpos = 0f;
         Vector4 barpos = Vector4.zero; ;
 
         for (int i = 0; i < anasy.TimesignalList.Count; i++)
@@ -418,9 +407,9 @@ public static void Create_BallPosInSheet2(Anasyssheet anasy, int bar_width, int 
                 temp_padding = GrobalVariable.Padding_midle_left;
             }
 
-            singber_temp = barpos.x + temp_padding + (bar_width - temp_padding) * anasy.TimesignalList[i].Bquartid / anasy.TimesignalList[i].Numerator;
-            float time = (float)anasy.TimesignalList[i].Absolutetime;
-            BallPosInSheet.Add(new SheetNotePos(new Vector2(singber_temp, -barpos.y), time, (int)barpos.z, (int)barpos.w, anasy.TimesignalList[i].Bar_id, 0, 0, 0f, anasy.TimesignalList[i].Bquartid));
+            xpos = barpos.x + temp_padding + (bar_width - temp_padding) * anasy.TimesignalList[i].Bquartid / anasy.TimesignalList[i].Numerator;
+            float time = anasy.TimesignalList[i].Absolutetime;
+            BallPosInSheet.Add(new SheetNotePos(new Vector2(xpos, -barpos.y), time, (int)barpos.z, (int)barpos.w, anasy.TimesignalList[i].Bar_id, 0, 0, 0f, anasy.TimesignalList[i].Bquartid));
             // When an entry opens a new row (other than bar 1), the marker before it is flagged
             // ChangeLine. Its Diffpos is set one beat-width to the right on its own row.
             if (barpos.z == 1 && anasy.TimesignalList[i].Bquartid == 0 && anasy.TimesignalList[i].Bar_id != 1 && BallPosInSheet.Count > 1)
