@@ -313,14 +313,7 @@ namespace EVVETIX
                     // The second byte is the denominator as a power of two: 2 means quarter notes
                     // and 3 means eighths. The next two bytes, 24 and 8, are clocks per click and
                     // 32nd notes per quarter.
-                    if (nLastDenominator == 4)
-                    {
-                        temp.Value = new byte[] { (byte)(nLastNumerator), 2, 24, 8 };
-                    }
-                    else
-                    {
-                        temp.Value = new byte[] { (byte)(nLastNumerator), (byte)System.Numerics.BitOperations.Log2((uint)nLastDenominator), 24, 8 };
-                    }
+                    temp.Value = new byte[] { (byte)(nLastNumerator), (byte)System.Numerics.BitOperations.Log2((uint)nLastDenominator), 24, 8 };
                     temp.StartTime = bar.StartTime;
                     ConfigEvent.Add(temp);
                 }
